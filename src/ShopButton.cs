@@ -1,0 +1,31 @@
+using UnityEngine;
+
+using System.Security.Cryptography;
+using LitJson;
+using ButtonBattle.UI;
+using UnityEngine.UI;
+using OnePF;
+
+using Vungle;
+
+
+public class ShopButton : MonoBehaviour
+{
+    void Start() 
+    { 
+        if( ShopManager.shopEnabled == true )
+        {
+            gameObject.SetActive(true);
+        }
+        else 
+        {
+            gameObject.SetActive(false);
+        }
+    }
+
+    public void PurchasePremium()
+    {
+        ShopManager shopManager = GameObject.Find ("OpenIABEventManager").GetComponent<ShopManager> ();
+        shopManager.PurchasePremium ();
+    }
+}
