@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using ButtonBattle.UI;
 
 public class Press : MonoBehaviour
 {

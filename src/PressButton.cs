@@ -1,7 +1,4 @@
 using UnityEngine;
-using GooglePlayGames;
-using UnityEngine.SocialPlatforms;
-using ButtonBattle.UI;
 
 public class PressButton : MonoBehaviour
 {

@@ -1,12 +1,9 @@
 using UnityEngine;
 
 using System.Security.Cryptography;
-using LitJson;
-using ButtonBattle.UI;
 using UnityEngine.UI;
 using OnePF;
 
-using Vungle;
 
 
 public class ShopButton : MonoBehaviour

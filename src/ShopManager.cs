@@ -1,7 +1,5 @@
 using UnityEngine;
 
-using GooglePlayGames;
-using ButtonBattle.UI;
 using UnityEngine.SceneManagement;
 using OnePF;
 using Firebase.Analytics;

@@ -1,0 +1,5 @@
+public enum ColliderTypeChoices
+{
+    Edge_Collider,
+    Polygon_Collider
+}

@@ -1,0 +1,20 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class EraseButton : MonoBehaviour
+{
+    public Color activeColor = new Color(1f, 0.4f, 0.4f);
+    public Color inactiveColor = new Color(1f, 1f, 1f);
+
+    public void EnableEraser()
+    {
+        DrawingManager manager = GameObject.Find("DrawingManager").GetComponent<DrawingManager>();
+        manager.deleting = true;
+        GetComponent<Image>().color = activeColor;
+    }
+
+    public void DisableEraser()
+    {
+        GetComponent<Image>().color = inactiveColor;
+    }
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class MultiplayerManager : MonoBehaviour
+{
+    // True unless a multiplayer game is on.
+    public static bool isSinglePlayer = true;
+}

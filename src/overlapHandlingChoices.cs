@@ -1,0 +1,5 @@
+public enum overlapHandlingChoices
+{
+    Do_Nothing,
+    Cut_After_Collision
+}
