@@ -48,6 +48,9 @@ namespace UnityEngine
                     if (now) b.Wake(); else if (b.enabled) b.Call("OnDisable");
         }
 
+        /// <summary>Host side: any object of the scene by name, active or not.</summary>
+        public static GameObject Find(string name) => Live().FirstOrDefault(g => g.name == name);
+
         /// <summary>Keeps a GameObject (and its children) out of the scene, as a prefab asset.</summary>
         public static GameObject Prefab(GameObject g)
         {

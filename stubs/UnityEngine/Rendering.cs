@@ -18,6 +18,7 @@ namespace UnityEngine
         public Texture2D(int width, int height) { this.width = width; this.height = height; }
         public bool LoadImage(byte[] data) { bytes = data; return true; }
         public byte[] EncodeToJPG() => bytes;
+        public override string ToString() => $"Texture2D({bytes.Length} bytes)";
     }
 
     public class LineRenderer : Component
