@@ -565,10 +565,25 @@ public class AdsController : MonoBehaviour
 
     public void ShowInterstitialMultiplayer()
     {
+        if (this.interstitialAd != null)
+        {
+            this.interstitialAd.Start();
+            this.interstitialAd = null;
+        }
+        else
+        {
+            SceneManager.LoadScene("Scenes/GameModes");
+        }
     }
 
     public void showRewardedVideo(OnVideoFailed NewCallBackFunction)
     {
+        this.CallBackFunction = NewCallBackFunction;
+        if (adsEnabled && !requestingRewardedAd)
+        {
+            this.requestingRewardedAd = true;
+            this.RequestRewardBasedVideo();
+        }
     }
 
     private void RequestBanner()

@@ -39,7 +39,9 @@ public class SkipPanel : MonoBehaviour {
 	}
 
 	public void ShowVideo () {
-    }
+		loadingPanel.SetActive (true);
+		AdsController.Instance.showRewardedVideo (OnVideoFailed);
+	}
 
 	void OnVideoFailed() {
 		loadingPanel.SetActive (false); // Disable the loading panel if the video failed.

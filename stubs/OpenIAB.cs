@@ -1,4 +1,5 @@
-// Stand-in for the OpenIAB billing SDK. It answers unpaid: billing is supported, the store holds no
+// Stand-in for the OpenIAB billing SDK. As the store does, it answers on a later frame (the frame loop
+// calls Answer). It answers unpaid: billing is supported, the store holds no
 // purchase and a purchase fails. Only a test's own call (OpenIAB.grantPurchases) makes the store
 // grant a purchase, which it then holds.
 using System;
@@ -77,35 +78,44 @@ namespace OnePF
         /// <summary>Set by a test alone: the store grants the next purchases.</summary>
         public static bool grantPurchases;
         static readonly List<Purchase> held = new List<Purchase>();
+        static readonly List<Action> answers = new List<Action>();
+
+        internal static void Answer()
+        {
+            Action[] due = answers.ToArray();
+            answers.Clear();
+            foreach (Action answer in due) answer();
+        }
 
         public static void init(Options options)
         {
             Console.WriteLine("billing started");
-            OpenIABEventManager.BillingSupported();
+            answers.Add(OpenIABEventManager.BillingSupported);
         }
 
         public static void mapSku(string sku, string storeName, string storeSku) { }
 
         public static void queryInventory(string[] skus) =>
-            OpenIABEventManager.Inventory(new Inventory(held.Where(p => skus.Contains(p.Sku)).ToList()));
+            answers.Add(() => OpenIABEventManager.Inventory(new Inventory(held.Where(p => skus.Contains(p.Sku)).ToList())));
 
         public static void purchaseProduct(string sku, string developerPayload)
         {
             if (!grantPurchases)
             {
                 Console.WriteLine("purchase failed: not paid");
-                OpenIABEventManager.PurchaseFailed(-1005, "not paid");
+                answers.Add(() => OpenIABEventManager.PurchaseFailed(-1005, "not paid"));
                 return;
             }
             var purchase = new Purchase { Sku = sku, DeveloperPayload = developerPayload, PurchaseState = 0 };
             held.Add(purchase);
-            OpenIABEventManager.Purchased(purchase);
+            answers.Add(() => OpenIABEventManager.Purchased(purchase));
         }
 
         internal static void Reset()
         {
             grantPurchases = false;
             held.Clear();
+            answers.Clear();
             OpenIABEventManager.Reset();
         }
     }

@@ -119,6 +119,7 @@ namespace UnityEngine
             {
                 Input.down = Input.pressed && !Input.was;
                 Input.up = !Input.pressed && Input.was;
+                OnePF.OpenIAB.Answer();
                 foreach (var b in Behaviours().Where(b => !b.started))
                     if (Runs(b)) { b.started = true; b.Call("Start"); }
                 Each("FixedUpdate");
@@ -167,7 +168,11 @@ namespace UnityEngine
         /// <summary>Forgets every object, PlayerPrefs, time, input and the SDK stand-ins' state.</summary>
         public static void Reset()
         {
-            foreach (var g in objects) g.destroyed = true;
+            foreach (var g in objects)
+            {
+                g.destroyed = true;
+                g.components.ForEach(c => c.destroyed = true);
+            }
             objects.Clear();
             destroys.Clear();
             coroutines.Clear();
