@@ -61,9 +61,16 @@ public static class Program
                 Click(Find(w[1]), w[2], w.Length > 3 ? w[3] : null);
                 break;
             case "set":
-                Type type = new[] { typeof(Engine).Assembly, typeof(DrawingManager).Assembly }.SelectMany(a => a.GetTypes()).First(t => t.Name == w[2]);
-                object target = Find(w[1]).GetComponents<Component>().FirstOrDefault(type.IsInstanceOfType);
+                // A component of OBJECT, or a game class for its static members; the stand-ins' switches
+                // and the flags that only a purchase may set are out of reach.
+                object target = Find(w[1]).GetComponents<Component>().FirstOrDefault(c => c.GetType().Name == w[2]);
+                Type type = target?.GetType() ?? typeof(DrawingManager).Assembly.GetTypes().FirstOrDefault(t => t.Name == w[2]) ?? throw new ArgumentException("no component " + w[2]);
                 MemberInfo member = type.GetMember(w[3], Members)[0];
+                if (w[3] == "adsEnabled" || w[3] == "shopEnabled")
+                {
+                    Console.WriteLine(w[3] + " is set by a purchase alone");
+                    break;
+                }
                 Type valueType = member is FieldInfo fi ? fi.FieldType : ((PropertyInfo)member).PropertyType;
                 object value = Convert(string.Join(" ", w.Skip(4)), valueType);
                 if (member is FieldInfo field) field.SetValue(target, value); else ((PropertyInfo)member).SetValue(target, value);

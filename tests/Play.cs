@@ -1,4 +1,3 @@
-using System.Linq;
 using UnityEngine;
 
 // Starts the example's level scene afresh for a test, as the example does, and plays the mouse.

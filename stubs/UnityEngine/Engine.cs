@@ -92,7 +92,7 @@ namespace UnityEngine
             foreach (var c in original.GetComponents<Component>().Where(c => !(c is Transform)))
             {
                 Component n = g.Add(c.GetType());
-                if (n is Behaviour b) typeof(Behaviour).GetField("_enabled", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(b, ((Behaviour)c).enabled);
+                if (n is Behaviour b) b._enabled = ((Behaviour)c).enabled;
                 map[c] = n;
             }
             foreach (var child in original.transform.children.ToArray())
