@@ -31,10 +31,10 @@ namespace UnityEngine
 
         static bool Runs(MonoBehaviour b) => !b.destroyed && b.enabled && b.gameObject.inScene && b.gameObject.activeInHierarchy;
 
-        static void Each(string method)
+        internal static void Each(string method, params object[] args)
         {
             foreach (var b in Behaviours())
-                if (Runs(b)) b.Call(method);
+                if (Runs(b)) b.Call(method, args);
         }
 
         static IEnumerable<GameObject> Tree(GameObject g) =>
@@ -63,9 +63,7 @@ namespace UnityEngine
             var map = new Dictionary<Object, Object>();
             GameObject copy = Shell(original, map);
             copy.name = original.name + "(Clone)";
-            Vector3 local = copy.transform.localPosition;
-            copy.transform.parent = parent;
-            copy.transform.localPosition = local;
+            copy.transform.Attach(parent);
             foreach (var pair in map.Where(p => p.Key is Component && !(p.Key is Transform)))
             {
                 for (var t = pair.Key.GetType(); t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component); t = t.BaseType)
@@ -97,9 +95,7 @@ namespace UnityEngine
             }
             foreach (var child in original.transform.children.ToArray())
             {
-                GameObject cc = Shell(child.gameObject, map);
-                cc.transform.parent = g.transform;
-                cc.transform.localPosition = child.transform.localPosition;
+                Shell(child.gameObject, map).transform.Attach(g.transform);
             }
             return g;
         }

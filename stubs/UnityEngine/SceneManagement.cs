@@ -25,8 +25,7 @@ namespace UnityEngine.SceneManagement
         {
             active = index;
             Console.WriteLine("scene: " + index + " " + GetActiveScene().name);
-            foreach (var b in Engine.Live().Where(g => g.activeInHierarchy).SelectMany(g => g.GetComponents<MonoBehaviour>()).ToArray())
-                if (b.enabled) b.Call("OnLevelWasLoaded", index);
+            Engine.Each("OnLevelWasLoaded", index);
         }
     }
 }
