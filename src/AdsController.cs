@@ -104,7 +104,7 @@ public class AdsController : MonoBehaviour
                     StartCoroutine(ShowConsentDialogIfNeeded());
                 }
 
-                User.SetGdprConsent(true);
+                User.SetGdprConsent(false);
             }
             else if (userconsent == -1)
             {
@@ -135,6 +135,7 @@ public class AdsController : MonoBehaviour
                 else
                 {
                     FirebaseAnalytics.SetUserProperty("eu_user", "0");
+                    User.SetGdprConsent(true);
                 }
             }
             catch
@@ -169,7 +170,7 @@ public class AdsController : MonoBehaviour
                 StartCoroutine(ShowConsentDialogIfNeeded());
             }
 
-            User.SetGdprConsent(true);
+            User.SetGdprConsent(false);
         }
         else if (userconsent == -1)
         {
@@ -265,6 +266,7 @@ public class AdsController : MonoBehaviour
                         }
                         else
                         {
+                            this.setNumAds(i);
                             break;
                         }
                     }

@@ -202,17 +202,18 @@ public class DrawingManager : MonoBehaviour
         {
             mousePointer.GetComponent<CircleCollider2D>().isTrigger = true;
 
-            mouseHit = false;
             if (firstDown)
             {
+                // After a cut the release repeats the collider's last point instead of adding the
+                // pointer's, so the stroke ends at the cut.
                 if (colliderType == ColliderTypeChoices.Edge_Collider)
                 {
-                    newVerticies.Add(mousePointer.transform.position - clone.transform.position);
+                    newVerticies.Add(mouseHit ? newVerticies[newVerticies.Count - 1] : (Vector2)(mousePointer.transform.position - clone.transform.position));
                 }
                 else
                 {
                     newVerticies2.Clear();
-                    newVerticies.Add(mousePointer.transform.position - clone.transform.position);
+                    newVerticies.Add(mouseHit ? newVerticies[newVerticies.Count - 1] : (Vector2)(mousePointer.transform.position - clone.transform.position));
                 }
 
                 // Passes vertex count minus one, so the loop below covers segments 0-1 up to
@@ -244,7 +245,7 @@ public class DrawingManager : MonoBehaviour
                         // Atan2 of (current - next) gives the backward direction; adding 90
                         // degrees turns it into the segment normal.
                         colliderAngle = colliderAngle + (Mathf.PI / 2f);
-                        if (i > 0 && i < newVertics4.Length - 2)
+                        if (i > 0)
                         {
                             angleBetween = Vector2.Angle(newVertics4[i - 1] - newVertics4[i], newVertics4[i + 1] - newVertics4[i]);
                         }
@@ -254,10 +255,9 @@ public class DrawingManager : MonoBehaviour
                     sinxhwidth = Mathf.Sin(colliderAngle) * halfWidth;
 
                     // At corners sharper than 135 degrees, an extra pair along the previous
-                    // segment's normal is added so the outline covers the bend. angleBetween is
-                    // only refreshed for interior points; the first and last two keep an earlier
-                    // value.
-                    if (angleBetween < 135 && i > 0)
+                    // segment's normal is added so the outline covers the bend. Only interior
+                    // points are corners.
+                    if (angleBetween < 135 && i > 0 && i < newVertics4.Length - 1)
                     {
                         newVerticies2.Add(new Vector2(newVertics4[i].x + Mathf.Cos(lastAngle) * halfWidth, newVertics4[i].y + Mathf.Sin(lastAngle) * halfWidth)); //down
                         newVerticies2.Insert(0, new Vector2(newVertics4[i].x - Mathf.Cos(lastAngle) * halfWidth, newVertics4[i].y - Mathf.Sin(lastAngle) * halfWidth)); //up
@@ -266,8 +266,11 @@ public class DrawingManager : MonoBehaviour
                     newVerticies2.Insert(0, new Vector2(newVertics4[i].x - cosxhwidth, newVertics4[i].y - sinxhwidth)); //up
 
                 }
-                pathPolygonCollider.points = newVerticies2.ToArray();
-                pathPolygonCollider.sharedMaterial = material;
+                if (colliderType != ColliderTypeChoices.Edge_Collider)
+                {
+                    pathPolygonCollider.points = newVerticies2.ToArray();
+                    pathPolygonCollider.sharedMaterial = material;
+                }
                 // Dynamic mass scales the accumulated mass; otherwise massScale is the mass
                 // itself.
                 if (dynamicMass)
@@ -314,6 +317,7 @@ public class DrawingManager : MonoBehaviour
                 }
             }
             firstDown = false;
+            mouseHit = false;
         }
     }
 

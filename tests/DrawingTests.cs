@@ -30,6 +30,14 @@ public class DrawingTests
         Assert.Equal(expected.x, body.centerOfMass.x, 3);
         Assert.Equal(expected.y, body.centerOfMass.y, 3);
         Assert.Null(line.GetComponent<EdgeCollider2D>());
+
+        // An edge stroke keeps its own collider and leaves the polygon of the one before alone.
+        Vector2[] outline = line.GetComponent<PolygonCollider2D>().points;
+        Play.Get<DrawingManager>("DrawingManager").colliderType = ColliderTypeChoices.Edge_Collider;
+        Play.Draw(0, 2, 1, 2, 2, 2);
+        Assert.Equal(outline, line.GetComponent<PolygonCollider2D>().points);
+        Assert.False(Play.Get<Rigidbody2D>("Drawing1").isKinematic);
+        Assert.Equal(3, Play.Get<EdgeCollider2D>("Drawing1").points.Length);
     }
 
     [Fact]
@@ -74,6 +82,12 @@ public class DrawingTests
 
         Assert.Equal(5, Play.Get<LineRenderer>("Drawing1").positionCount);
         Assert.Equal(-0.5f, System.Linq.Enumerable.Max(Play.Get<PolygonCollider2D>("Drawing1").points, p => p.y), 3);
+
+        // Released past the cut, the stroke still ends at it.
+        Engine.Mouse(1.5f, 1f, false);
+        Engine.Step();
+        Assert.Equal(-0.5f, System.Linq.Enumerable.Max(Play.Get<PolygonCollider2D>("Drawing1").points, p => p.y), 3);
+        Assert.Equal(new Vector3(1.5f, -0.5f), Play.Get<LineRenderer>("Drawing1").GetPosition(1));
     }
 
     [Fact]

@@ -163,13 +163,18 @@ public class ServicesTests
         Assert.Equal("Canvas", GameObject.FindGameObjectWithTag("Consent").transform.parent.gameObject.name);
         Assert.Equal(1, Logged("Consent_Dialog_Shown"));
         Assert.Equal(0, Logged("Unable_to_get_consent_info"));
+        Assert.False(User.consent);
 
         Play.Start(null, () => PlayerPrefs.SetInt("UserConsent", -1));
         Assert.False(User.consent);
         Assert.Empty(GameObject.FindGameObjectsWithTag("Consent"));
 
-        Play.Start();
+        Play.Start(null, () => PlayerPrefs.SetInt("UserConsent", 1));
         Assert.True(User.consent);
+
+        // Unknown whether the user is in the EU: no consent until it is answered.
+        Play.Start();
+        Assert.False(User.consent);
         Assert.Equal(1, Logged("Unable_to_get_consent_info"));
     }
 
