@@ -8,8 +8,8 @@ public class DrawingManager : MonoBehaviour
     public static bool drawingEnabled = true;
     [HideInInspector]
     public List<Vector2> newVerticies = new List<Vector2>();
-    List<Vector2> newVerticies2 = new List<Vector2>();
-    List<Vector2> newVerticies_ = new List<Vector2>();
+    List<Vector2> outlineVertices = new List<Vector2>();
+    List<Vector2> sampledVertices = new List<Vector2>();
     LineRenderer pathLineRenderer;
     EdgeCollider2D pathEdgeCollider;
     PolygonCollider2D pathPolygonCollider;
@@ -212,13 +212,13 @@ public class DrawingManager : MonoBehaviour
                 }
                 else
                 {
-                    newVerticies2.Clear();
+                    outlineVertices.Clear();
                     newVerticies.Add(mouseHit ? newVerticies[newVerticies.Count - 1] : (Vector2)(mousePointer.transform.position - clone.transform.position));
                 }
 
                 // Passes vertex count minus one, so the loop below covers segments 0-1 up to
-                // (Count-3)-(Count-2) and skips the final one. With 5 vertices, width is 4 and i
-                // runs 0..2.
+                // (Count-3)-(Count-2) and skips the final one. With 5 vertices, segmentCount is 4
+                // and i runs 0..2.
                 CalculatesPrevCenterOfMassAndMass(newVerticies.Count - 1);
 
                 clone.layer = LayerMask.NameToLayer("Drawing");
@@ -226,28 +226,28 @@ public class DrawingManager : MonoBehaviour
                 pathLineRenderer.positionCount = newVerticies.Count - 1;
                 // The rendered line and final polygon use this result, while mass and centre of
                 // mass above were taken from the raw vertices.
-                var newVertics3 = LineUtilityCustom.DouglasPeucker(newVerticies, 0.02f);
-                var newVertics4 = Array.ConvertAll<Vector2, Vector3>(newVertics3.ToArray(), item => item);
-                pathLineRenderer.positionCount = newVertics4.Length;
-                pathLineRenderer.SetPositions(newVertics4);
+                var simplifiedVertices = LineUtilityCustom.DouglasPeucker(newVerticies, 0.02f);
+                var simplifiedPositions = Array.ConvertAll<Vector2, Vector3>(simplifiedVertices.ToArray(), item => item);
+                pathLineRenderer.positionCount = simplifiedPositions.Length;
+                pathLineRenderer.SetPositions(simplifiedPositions);
 
-                newVerticies2.Clear();
+                outlineVertices.Clear();
                 // The "down" offsets are appended and the "up" offsets prepended, so the list is a
                 // closed outline. For points P0,P1,P2 it ends as P2u,P1u,P0u,P0d,P1d,P2d.
-                for (int i = 0; i < newVertics4.Length; i++)
+                for (int i = 0; i < simplifiedPositions.Length; i++)
                 {
                     // The last point has no next point, so it reuses the previous segment's
                     // normal.
-                    if (i < newVertics4.Length - 1)
+                    if (i < simplifiedPositions.Length - 1)
                     {
                         lastAngle = colliderAngle;
-                        colliderAngle = Mathf.Atan2(newVertics4[i].y - newVertics4[i + 1].y, newVertics4[i].x - newVertics4[i + 1].x);
+                        colliderAngle = Mathf.Atan2(simplifiedPositions[i].y - simplifiedPositions[i + 1].y, simplifiedPositions[i].x - simplifiedPositions[i + 1].x);
                         // Atan2 of (current - next) gives the backward direction; adding 90
                         // degrees turns it into the segment normal.
                         colliderAngle = colliderAngle + (Mathf.PI / 2f);
                         if (i > 0)
                         {
-                            angleBetween = Vector2.Angle(newVertics4[i - 1] - newVertics4[i], newVertics4[i + 1] - newVertics4[i]);
+                            angleBetween = Vector2.Angle(simplifiedPositions[i - 1] - simplifiedPositions[i], simplifiedPositions[i + 1] - simplifiedPositions[i]);
                         }
                     }
 
@@ -257,18 +257,18 @@ public class DrawingManager : MonoBehaviour
                     // At corners sharper than 135 degrees, an extra pair along the previous
                     // segment's normal is added so the outline covers the bend. Only interior
                     // points are corners.
-                    if (angleBetween < 135 && i > 0 && i < newVertics4.Length - 1)
+                    if (angleBetween < 135 && i > 0 && i < simplifiedPositions.Length - 1)
                     {
-                        newVerticies2.Add(new Vector2(newVertics4[i].x + Mathf.Cos(lastAngle) * halfWidth, newVertics4[i].y + Mathf.Sin(lastAngle) * halfWidth)); //down
-                        newVerticies2.Insert(0, new Vector2(newVertics4[i].x - Mathf.Cos(lastAngle) * halfWidth, newVertics4[i].y - Mathf.Sin(lastAngle) * halfWidth)); //up
+                        outlineVertices.Add(new Vector2(simplifiedPositions[i].x + Mathf.Cos(lastAngle) * halfWidth, simplifiedPositions[i].y + Mathf.Sin(lastAngle) * halfWidth)); //down
+                        outlineVertices.Insert(0, new Vector2(simplifiedPositions[i].x - Mathf.Cos(lastAngle) * halfWidth, simplifiedPositions[i].y - Mathf.Sin(lastAngle) * halfWidth)); //up
                     }
-                    newVerticies2.Add(new Vector2(newVertics4[i].x + cosxhwidth, newVertics4[i].y + sinxhwidth)); //down
-                    newVerticies2.Insert(0, new Vector2(newVertics4[i].x - cosxhwidth, newVertics4[i].y - sinxhwidth)); //up
+                    outlineVertices.Add(new Vector2(simplifiedPositions[i].x + cosxhwidth, simplifiedPositions[i].y + sinxhwidth)); //down
+                    outlineVertices.Insert(0, new Vector2(simplifiedPositions[i].x - cosxhwidth, simplifiedPositions[i].y - sinxhwidth)); //up
 
                 }
                 if (colliderType != ColliderTypeChoices.Edge_Collider)
                 {
-                    pathPolygonCollider.points = newVerticies2.ToArray();
+                    pathPolygonCollider.points = outlineVertices.ToArray();
                     pathPolygonCollider.sharedMaterial = material;
                 }
                 // Dynamic mass scales the accumulated mass; otherwise massScale is the mass
@@ -340,13 +340,13 @@ public class DrawingManager : MonoBehaviour
         // Only widthStart sets the collider thickness, even though the line tapers to widthEnd.
         halfWidth = widthStart / 2f;
         newVerticies.Clear();
-        newVerticies_.Clear();
-        newVerticies2.Clear();
+        sampledVertices.Clear();
+        outlineVertices.Clear();
         pathLineRenderer.SetVertexCount(1);
         Vector3 temp = new Vector3(mousePointer.transform.position.x, mousePointer.transform.position.y, 0f);
         pathLineRenderer.SetPosition(0, temp);
         newVerticies.Add(mousePointer.transform.position - clone.transform.position);
-        newVerticies_.Add(mousePointer.transform.position - clone.transform.position);
+        sampledVertices.Add(mousePointer.transform.position - clone.transform.position);
         if(colliderType == ColliderTypeChoices.Edge_Collider)
         {
             Destroy(clone.GetComponent<PolygonCollider2D>());
@@ -356,20 +356,20 @@ public class DrawingManager : MonoBehaviour
         {
             Destroy(clone.GetComponent<EdgeCollider2D>());
             pathPolygonCollider = clone.GetComponent<PolygonCollider2D>();
-            pathPolygonCollider.points = newVerticies2.ToArray();
+            pathPolygonCollider.points = outlineVertices.ToArray();
         }
     }
     void DrawVisibleLine()
     {
         // A point is sampled only after the pointer moves farther than verticesDistance from the
-        // last one. posCount stays equal to newVerticies_.Count - 1.
-        if (Vector2.Distance(mousePointer.transform.position, newVerticies_[posCount]) > verticesDistance)
+        // last one. posCount stays equal to sampledVertices.Count - 1.
+        if (Vector2.Distance(mousePointer.transform.position, sampledVertices[posCount]) > verticesDistance)
         {
             posCount++;
             pathLineRenderer.positionCount = posCount + 1;
             Vector3 temp = new Vector3(mousePointer.transform.position.x, mousePointer.transform.position.y, 0f);
             pathLineRenderer.SetPosition(posCount, temp);
-            newVerticies_.Add(mousePointer.transform.position - clone.transform.position);
+            sampledVertices.Add(mousePointer.transform.position - clone.transform.position);
 
             // After the pointer touches something in cut mode, the visible line keeps growing but
             // the collider stops.
@@ -387,7 +387,7 @@ public class DrawingManager : MonoBehaviour
                 }
                 else
                 {
-                    newVerticies2.Clear();
+                    outlineVertices.Clear();
                     for (int i = 0; i < newVerticies.Count - 1; i++)
                     {
                         colliderAngle = Mathf.Atan2(newVerticies[i].y - newVerticies[i + 1].y, newVerticies[i].x - newVerticies[i + 1].x);
@@ -396,14 +396,14 @@ public class DrawingManager : MonoBehaviour
                         cosxhwidth = Mathf.Cos(colliderAngle) * halfWidth;
                         sinxhwidth = Mathf.Sin(colliderAngle) * halfWidth;
 
-                        newVerticies2.Add(new Vector2(newVerticies[i].x + cosxhwidth, newVerticies[i].y + sinxhwidth)); //down
-                        newVerticies2.Insert(0, new Vector2(newVerticies[i].x - cosxhwidth, newVerticies[i].y - sinxhwidth)); //up
+                        outlineVertices.Add(new Vector2(newVerticies[i].x + cosxhwidth, newVerticies[i].y + sinxhwidth)); //down
+                        outlineVertices.Insert(0, new Vector2(newVerticies[i].x - cosxhwidth, newVerticies[i].y - sinxhwidth)); //up
                     }
                     // The end point reuses the last segment's normal.
                     lastPos = newVerticies.Count - 1;
-                    newVerticies2.Add(new Vector2(newVerticies[lastPos].x + cosxhwidth, newVerticies[lastPos].y + sinxhwidth)); //down
-                    newVerticies2.Insert(0, new Vector2(newVerticies[lastPos].x - cosxhwidth, newVerticies[lastPos].y - sinxhwidth)); //up
-                    pathPolygonCollider.points = newVerticies2.ToArray();
+                    outlineVertices.Add(new Vector2(newVerticies[lastPos].x + cosxhwidth, newVerticies[lastPos].y + sinxhwidth)); //down
+                    outlineVertices.Insert(0, new Vector2(newVerticies[lastPos].x - cosxhwidth, newVerticies[lastPos].y - sinxhwidth)); //up
+                    pathPolygonCollider.points = outlineVertices.ToArray();
                     pathPolygonCollider.sharedMaterial = material;
                 }
             }
@@ -415,9 +415,9 @@ public class DrawingManager : MonoBehaviour
     /// floor(length * massCenterPrecision) + 1 times. With precision 100, a 0.25 segment adds it 26
     /// times.
     /// </summary>
-    void CalculatesPrevCenterOfMassAndMass(float width)
+    void CalculatesPrevCenterOfMassAndMass(float segmentCount)
     {
-        for (int i = 0; i <= (width - 2); i++)
+        for (int i = 0; i <= (segmentCount - 2); i++)
         {
             float dist = Vector2.Distance(newVerticies[i], newVerticies[i + 1]) * massCenterPrecision;
             for (int j = 0; j <= dist; j++)
@@ -429,7 +429,7 @@ public class DrawingManager : MonoBehaviour
         if (dynamicMass && newVerticies.Count > 2)
         {
             // Mass grows by the vertex count minus one, not by stroke length.
-            pathRigidbody.mass += width;
+            pathRigidbody.mass += segmentCount;
         }
     }
 
