@@ -213,7 +213,7 @@ public class AdsController : MonoBehaviour
             GameObject dialog = GameObject.FindGameObjectWithTag("Consent");
             if (dialog == null)
             {
-                GameObject d = Instantiate<GameObject>(consentDialog, canvas.transform);
+                Instantiate(consentDialog, canvas.transform);
             }
         }
         if (PlayerPrefs.GetInt("FirstUserContent", 0) == 0)

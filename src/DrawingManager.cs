@@ -284,7 +284,7 @@ public class DrawingManager : MonoBehaviour
 
                 // With two or fewer vertices no segment is summed, the count is 0 and the result
                 // is NaN. The Count > 2 check below keeps it off the rigidbody.
-                centerOfMass /= (float)centerOfMassCount;
+                centerOfMass /= centerOfMassCount;
 
                 if (newVerticies.Count > 2)
                 {
@@ -343,8 +343,7 @@ public class DrawingManager : MonoBehaviour
         sampledVertices.Clear();
         outlineVertices.Clear();
         pathLineRenderer.SetVertexCount(1);
-        Vector3 temp = new Vector3(mousePointer.transform.position.x, mousePointer.transform.position.y, 0f);
-        pathLineRenderer.SetPosition(0, temp);
+        pathLineRenderer.SetPosition(0, new Vector3(mousePointer.transform.position.x, mousePointer.transform.position.y, 0f));
         newVerticies.Add(mousePointer.transform.position - clone.transform.position);
         sampledVertices.Add(mousePointer.transform.position - clone.transform.position);
         if(colliderType == ColliderTypeChoices.Edge_Collider)
@@ -367,8 +366,7 @@ public class DrawingManager : MonoBehaviour
         {
             posCount++;
             pathLineRenderer.positionCount = posCount + 1;
-            Vector3 temp = new Vector3(mousePointer.transform.position.x, mousePointer.transform.position.y, 0f);
-            pathLineRenderer.SetPosition(posCount, temp);
+            pathLineRenderer.SetPosition(posCount, new Vector3(mousePointer.transform.position.x, mousePointer.transform.position.y, 0f));
             sampledVertices.Add(mousePointer.transform.position - clone.transform.position);
 
             // After the pointer touches something in cut mode, the visible line keeps growing but

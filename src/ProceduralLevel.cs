@@ -40,7 +40,7 @@ public class ProceduralLevel : MonoBehaviour {
 			// Divides the modifiers
 			string[] modifiers = level.Split('-');
 			Debug.Log ("MODIFIER: " + modifiers [0]);
-			GameObject block = Instantiate (blocks [int.Parse (modifiers [0])], new Vector3 (posx, 0, 0), Quaternion.identity, gameObject.transform) as GameObject;
+			GameObject block = Instantiate (blocks [int.Parse (modifiers [0])], new Vector3 (posx, 0, 0), Quaternion.identity, gameObject.transform);
 			bool changedLength = false;
 			if (modifiers.Length > 1) {
 				for (int i = 1; i < modifiers.Length; i++) {
