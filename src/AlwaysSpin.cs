@@ -38,7 +38,7 @@ public class AlwaysSpin : MonoBehaviour {
         speed = value;
         if (this.isStopping && value < 200)
         {
-            if (Vector3.Distance(this.transform.eulerAngles, new Vector3(0, 0, 0)) < 1 || Vector3.Distance(this.transform.eulerAngles, new Vector3(0, 0, 360)) < 1 || Vector3.Distance(this.transform.eulerAngles, new Vector3(0, 0, 180)) < 1)
+            if (Vector3.Distance(this.transform.eulerAngles, Vector3.zero) < 1 || Vector3.Distance(this.transform.eulerAngles, new Vector3(0, 0, 360)) < 1 || Vector3.Distance(this.transform.eulerAngles, new Vector3(0, 0, 180)) < 1)
             {
                 speed = 0;
                 iTween.Stop(gameObject);

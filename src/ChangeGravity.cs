@@ -20,7 +20,7 @@ public class ChangeGravity : MonoBehaviour
     IEnumerator goDown()
     {
         this.gameObject.GetComponent<Rigidbody2D>().gravityScale = 1;
-        this.gameObject.GetComponent<SpriteRenderer>().color = new Color(255f / 255f, 0f / 255f, 0f / 255f);
+        this.gameObject.GetComponent<SpriteRenderer>().color = Color.red;
         yield return new WaitForSeconds(4f);
         StartCoroutine(this.goUp());
     }

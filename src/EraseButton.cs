@@ -4,7 +4,7 @@ using UnityEngine.UI;
 public class EraseButton : MonoBehaviour
 {
     public Color activeColor = new Color(1f, 0.4f, 0.4f);
-    public Color inactiveColor = new Color(1f, 1f, 1f);
+    public Color inactiveColor = Color.white;
 
     public void EnableEraser()
     {
